@@ -154,7 +154,7 @@ public class Activatable : MonoBehaviour {
         }
 
         Tile thisTile = grid.TileFromPosition(transform.position);
-        MovementObject tileInhabitant = grid.TileContainsOfType<MovementObject>(thisTile);
+        MovementObject tileInhabitant = grid.TileContainsOfType<MovementObject>(thisTile) as MovementObject;
         if (tileInhabitant != null) {
             // The override is used only when the tile next to this object in that direction is
             // walkable. The target position is taken from the occupant's position, not from the

@@ -110,7 +110,7 @@ public class SlashEnemy : Enemy
         {
             // Each of the three tiles is hit at most once, through whatever Health the grid
             // reports there.
-            Health obstacleInTile = (grid.TileContainsOfType<Health>(grid.TileFromPosition(pos)));
+            Health obstacleInTile = (grid.TileContainsOfType<Health>(grid.TileFromPosition(pos))) as Health;
             Health healthComponent = obstacleInTile as Health;
             if (healthComponent != null)
             {
