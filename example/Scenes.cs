@@ -26,13 +26,13 @@ public static class Scenes {
     static void Sewers() {
         Game("Sewer Theme", false,
             "##########",
+            "#p..#...Y#",
+            "#...#..=.#",
             "#........#",
             "#.@..BB..#",
             "#........#",
-            "#.._..I..#",
-            "#........#",
-            "#...Y....#",
-            "#p.=...s.#",
+            "#.#._..I.#",
+            "#.#.....s#",
             "##########");
         Drive(placed['_'][0], placed['I'][0]);
         Drive(placed['='][0], placed['Y'][0]);
@@ -163,6 +163,7 @@ public static class Scenes {
 
     static GameObject Slasher(Vector2 pos, Transform room) {
         GameObject go = Enemy<SlashEnemy>("Slash Enemy", pos, room, "slash enemy", 2);
+        go.GetComponent<SlashEnemy>().turnsBetweensMoves = 2;
         go.GetComponent<SlashEnemy>().slashGraphic = Prefab("Slash", "~slash", 2);
         return go;
     }

@@ -17,13 +17,19 @@ static class Play {
         Assert.Empty(Engine.Errors);
     }
 
-    /// <summary>A scene of its own rooms, built with the example's legend.</summary>
-    public static void Map(params string[] map) {
+    /// <summary>A scene of its own rooms, built with the example's legend; setup runs once the
+    /// objects are built, before they wake.</summary>
+    public static void Map(params string[] map) { Map(null, map); }
+
+    public static void Map(System.Action setup, params string[] map) {
         PlayerPrefs.path = Prefs;
         Engine.Reset();
         Screen.width = 10;
         Screen.height = 9;
-        Engine.SceneBuilder = name => Scenes.Game("Theme", false, map);
+        Engine.SceneBuilder = name => {
+            Scenes.Game("Theme", false, map);
+            setup?.Invoke();
+        };
         SceneManager.LoadScene("Test");
         Host.Run(1);
         Assert.Empty(Engine.Errors);
@@ -36,6 +42,9 @@ static class Play {
     }
 
     public static T One<T>() where T : Object { return Object.FindObjectsOfType<T>().Single(); }
+    public static T At<T>(int col, int row) where T : Component {
+        return Object.FindObjectsOfType<T>().Single(c => (Vector2)c.transform.position == World(col, row));
+    }
     public static GameObject Player { get { return GameObject.FindGameObjectWithTag("Player"); } }
     public static GameController Controller { get { return One<GameController>(); } }
 }

@@ -1,0 +1,46 @@
+using UnityEngine;
+using Xunit;
+
+public class CombatTests {
+    static readonly string[] Room = {
+        "##########",
+        "#@.......#",
+        "#.p......#",
+        "#........#",
+        "#........#",
+        "#........#",
+        "#........#",
+        "#........#",
+        "##########" };
+
+    [Fact]
+    public void HealthIsCappedAtMaxAndAtZeroTheMoverIsRemoved() {
+        Play.Map(Room);
+        Health health = Play.One<PathEnemy>().GetComponent<Health>();
+        health.AdjustHealth(5);
+        Assert.Equal(health.maxHealth, health.curHealth);
+
+        health.AdjustHealth(-health.maxHealth);
+        Host.Run(0.1f);
+        Assert.Empty(Object.FindObjectsOfType<PathEnemy>());
+        Assert.Equal('.', Play.At(2, 2));
+    }
+
+    [Fact]
+    public void EnemyAttacksOnlyWhenOrthogonallyNextToItsTarget() {
+        Play.Map(Room);
+        PathEnemy enemy = Play.One<PathEnemy>();
+        Health player = Play.Player.GetComponent<Health>();
+        enemy.shouldWalk = true;
+        enemy.reservedTile = Play.One<Grid>().TileFromPosition(enemy.transform.position);
+
+        enemy.PerformMove();
+        Host.Run(0.5f);
+        Assert.Equal(3, player.curHealth);
+
+        enemy.transform.position = Play.World(1, 2);
+        enemy.PerformMove();
+        Host.Run(0.5f);
+        Assert.Equal(2, player.curHealth);
+    }
+}
