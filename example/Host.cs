@@ -12,8 +12,9 @@ public static class Host {
 
     public static void Start(string scene) {
         Engine.Reset();
-        Screen.width = 10;
-        Screen.height = 9;
+        // A room and a tile of margin round it, so that a door in a wall can be touched beyond.
+        Screen.width = 12;
+        Screen.height = 11;
         Engine.SceneBuilder = Scenes.Build;
         SceneManager.LoadScene(scene);
         Run(1);

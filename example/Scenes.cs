@@ -25,17 +25,19 @@ public static class Scenes {
 
     static void Sewers() {
         Game("Sewer Theme", false,
-            "##########",
-            "#p..#...Y#",
-            "#...#..=.#",
-            "#........#",
-            "#.@..BB..#",
-            "#........#",
-            "#.#._..I.#",
-            "#.#.....s#",
-            "##########");
+            "####################",
+            "#p..#...Y##......LH#",
+            "#...#..=.##......###",
+            "#........DD........#",
+            "#.@..BB..##..P.....#",
+            "#........##........#",
+            "#.#._..I.##.....p..#",
+            "#.#.....s##........#",
+            "####################");
         Drive(placed['_'][0], placed['I'][0]);
         Drive(placed['='][0], placed['Y'][0]);
+        Connect(placed['D'][0], placed['D'][1]);
+        WayOn(placed['H'][0], "Rat Boss");
     }
 
     static readonly Dictionary<char, Func<Vector2, Transform, GameObject>> legend = new Dictionary<char, Func<Vector2, Transform, GameObject>> {
@@ -47,6 +49,10 @@ public static class Scenes {
         ['='] = (pos, room) => Plate(pos, room),
         ['I'] = (pos, room) => Pillar(pos, room),
         ['Y'] = (pos, room) => Chandelier(pos, room),
+        ['P'] = (pos, room) => KeyCarrier(pos, room),
+        ['D'] = (pos, room) => Unlockable<Door>("Door", pos, room, "Door", false),
+        ['L'] = (pos, room) => Unlockable<Activatable>("Locked Gate", pos, room, "/gate", true),
+        ['H'] = (pos, room) => Unlockable<Activatable>("Ladder", pos, room, "H ladder", false),
         ['u'] = (pos, room) => Make("Unit", pos, room, "unit", 1).AddComponent<Unit>().gameObject,
         ['T'] = (pos, room) => Make("Unit Target", pos, room, "Target"),
     };
@@ -59,7 +65,7 @@ public static class Scenes {
 
         GameObject cam = Make("Main Camera", Vector2.zero);
         cam.tag = "MainCamera";
-        cam.AddComponent<Camera>().orthographicSize = 4.5f;
+        cam.AddComponent<Camera>().orthographicSize = 5.5f;
 
         prefabs = Make("Prefabs", Vector2.zero).transform;
         prefabs.gameObject.SetActive(false);
@@ -199,6 +205,52 @@ public static class Scenes {
         chandelier.onSound = Sound("Chandelier Crash");
         Call(ref chandelier.onActivation, chandelier, "KillObjects");
         return go;
+    }
+
+    /// <summary>A path enemy whose death drops a key.</summary>
+    static GameObject KeyCarrier(Vector2 pos, Transform room) {
+        GameObject go = Enemy<PathEnemy>("Path Enemy", pos, room, "Path enemy with a key", 2);
+        Health health = go.GetComponent<Health>();
+        GameObject key = Prefab("Key", "key");
+        if (key.GetComponent<Activatable>() == null) {
+            key.AddComponent<BoxCollider2D>().isTrigger = true;
+            Activatable pickUp = key.AddComponent<Activatable>();
+            pickUp.selfActivated = true;
+            pickUp.onSound = Sound("Key Pickup");
+            Call(ref pickUp.onActivation, pickUp, "AddKey");
+            Call(ref pickUp.onActivation, key, "SetActive", false);
+        }
+        Call(ref health.onDeath, health, "SpawnLoot", key);
+        return go;
+    }
+
+    /// <summary>A solid object the player activates by stepping into it; a locked one opens with a
+    /// key and then lets the player through.</summary>
+    static GameObject Unlockable<T>(string name, Vector2 pos, Transform room, string sprite, bool locked) where T : Activatable {
+        GameObject go = Solid(Make(name, pos, room, sprite), "Unwalkable");
+        T script = go.AddComponent<T>();
+        script.selfActivated = true;
+        script.onSound = Sound(name + " Sound");
+        if (locked) {
+            Shows(go, sprite, "Locked", "Locked " + name);
+            script.requiresKey = true;
+            script.unlockSound = Sound("Unlock");
+            Call(ref script.onActivation, script, "MakeWalkable", true);
+        }
+        return go;
+    }
+
+    static void Connect(GameObject a, GameObject b) {
+        Door doorA = a.GetComponent<Door>(), doorB = b.GetComponent<Door>();
+        doorA.connectedDoor = doorB;
+        doorB.connectedDoor = doorA;
+        doorA.SetDefaultMovePos();
+        doorB.SetDefaultMovePos();
+    }
+
+    static void WayOn(GameObject go, string scene) {
+        Activatable exit = go.GetComponent<Activatable>();
+        Call(ref exit.onActivation, exit, "LoadSceneByName", scene);
     }
 
     static void Drive(GameObject plate, params GameObject[] targets) {

@@ -23,11 +23,11 @@ public class ActivationTests {
     [Fact]
     public void PlateIsPressedByABlockOrAnEnemyStandingOnIt() {
         Play.Map(() => { Drive(3, 1, 7, 1); Drive(7, 7, 5, 5); }, Room);
-        Host.Touch(9, 1);
-        Assert.Equal("#.@B...I.#", Host.View().Split('\n')[1]);
+        Play.Touch(9, 1);
+        Assert.Equal("#.@B...I.#", Play.Row(1));
         Assert.False(Walkable(7, 1));
 
-        Host.Touch(2, 8);
+        Play.Touch(2, 8);
         Assert.Equal('p', Play.At(7, 7));
         Assert.Equal('I', Play.At(5, 5));
     }
@@ -38,7 +38,7 @@ public class ActivationTests {
             Drive(3, 1, 5, 5);
             Play.One<PathEnemy>().transform.position = Play.World(5, 5);
         }, Room);
-        Host.Touch(9, 1);
+        Play.Touch(9, 1);
         Host.Run(0.5f);
         Assert.Equal('I', Play.At(5, 5));
         Assert.Equal(1f, Vector2.Distance(Play.One<PathEnemy>().transform.position, Play.World(5, 5)), 3);
@@ -50,7 +50,7 @@ public class ActivationTests {
             Drive(3, 1, 5, 5);
             Play.One<PathEnemy>().transform.position = Play.World(5, 5);
         }, Room[0], "#@B=.....#", Room[2], Room[3], Room[4], "#....Y...#", Room[6], Room[7], Room[8]);
-        Host.Touch(9, 1);
+        Play.Touch(9, 1);
         Assert.Equal(1, Play.One<PathEnemy>().GetComponent<Health>().curHealth);
     }
 
@@ -67,10 +67,10 @@ public class ActivationTests {
             Drive(3, 1, 7, 1);
             Play.At<Activatable>(7, 1).singleActivation = true;
         }, Room[0], "#@._...I.#", Room[2], Room[3], Room[4], Room[5], Room[6], Room[7], Room[8]);
-        Host.Touch(9, 1);
-        Host.Touch(9, 1);
+        Play.Touch(9, 1);
+        Play.Touch(9, 1);
         Assert.Equal('I', Play.At(7, 1));
-        Host.Touch(9, 1);
+        Play.Touch(9, 1);
         Assert.Equal('I', Play.At(7, 1));
         Assert.False(Walkable(7, 1));
     }
@@ -81,14 +81,14 @@ public class ActivationTests {
             Drive(3, 1, 7, 1);
             Play.At<Activatable>(7, 1).requiresKey = true;
         }, Room[0], "#@._...I.#", Room[2], Room[3], Room[4], Room[5], Room[6], Room[7], Room[8]);
-        Host.Touch(9, 1);
-        Host.Touch(9, 1);
-        Host.Touch(9, 1);
+        Play.Touch(9, 1);
+        Play.Touch(9, 1);
+        Play.Touch(9, 1);
         Assert.True(Walkable(7, 1));
         Assert.True(Play.At<Activatable>(7, 1).requiresKey);
 
         Play.Controller.Keys = 1;
-        Host.Touch(0, 1);
+        Play.Touch(0, 1);
         Assert.False(Play.At<Activatable>(7, 1).requiresKey);
         Assert.Equal(0, Play.Controller.Keys);
         Assert.False(Walkable(7, 1));

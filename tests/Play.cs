@@ -24,8 +24,8 @@ static class Play {
     public static void Map(System.Action setup, params string[] map) {
         PlayerPrefs.path = Prefs;
         Engine.Reset();
-        Screen.width = 10;
-        Screen.height = 9;
+        Screen.width = 12;
+        Screen.height = 11;
         Engine.SceneBuilder = name => {
             Scenes.Game("Theme", false, map);
             setup?.Invoke();
@@ -35,10 +35,21 @@ static class Play {
         Assert.Empty(Engine.Errors);
     }
 
-    public static char At(int col, int row) { return Host.View().Split('\n')[row][col]; }
+    // Columns and rows count from the room's top left corner; the screen has a tile of margin.
+    public static void Touch(int col, int row, float seconds = 0.1f) { Host.Touch(col + 1, row + 1, seconds); }
+    public static string Row(int row) { return Host.View().Split('\n')[row + 1].Substring(1, 10); }
+    public static char At(int col, int row) { return Row(row)[col]; }
+
+    /// <summary>Touches two tiles from the player in a direction: a step that way.</summary>
+    public static void Step(int dx, int dy, int times = 1) {
+        for (int i = 0; i < times; i++) {
+            Vector2 corner = Camera.main.ScreenToWorldPoint(Vector3.zero), p = Player.transform.position;
+            Host.Touch((int)(p.x - corner.x) + 2 * dx, Screen.height - 1 - (int)(p.y - corner.y) + 2 * dy);
+        }
+    }
 
     public static Vector2 World(int col, int row) {
-        return Camera.main.ScreenToWorldPoint(new Vector3(col + 0.5f, Screen.height - row - 0.5f));
+        return Camera.main.ScreenToWorldPoint(new Vector3(col + 1.5f, Screen.height - row - 1.5f));
     }
 
     public static T One<T>() where T : Object { return Object.FindObjectsOfType<T>().Single(); }

@@ -21,7 +21,7 @@ public class TurnTests {
         Transform player = Play.Player.transform, enemy = pathEnemy.transform;
         Vector2 enemyStart = enemy.position, playerEnd = Play.World(2, 3);
 
-        Input.mousePosition = new Vector3(8.5f, 5.5f);
+        Input.mousePosition = new Vector3(9.5f, Screen.height - 4.5f);
         Input.SetMouseButton(true);
         Host.Run(0.04f);
         Input.SetMouseButton(false);
@@ -36,8 +36,8 @@ public class TurnTests {
     [Fact]
     public void BlockedStepCancelsTheTurn() {
         Play.Map(Room[0], Room[1], Room[2], "#.......p#", Room[4], Room[5], "#B@......#", Room[7], Room[8]);
-        Host.Touch(0, 6, 1);
-        Assert.Equal("#B@......#", Host.View().Split('\n')[6]);
+        Play.Touch(0, 6, 1);
+        Assert.Equal("#B@......#", Play.Row(6));
         Assert.Equal('p', Play.At(8, 3));
         Assert.Equal(GameController.TurnState.AwaitingTurn, Play.Controller.turnState);
     }
