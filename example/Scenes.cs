@@ -18,9 +18,75 @@ public static class Scenes {
 
     public static void Build(string scene) {
         switch (scene) {
+            case "Start": Start(); break;
+            case "Load": Load(); break;
+            case "Credits": Credits(); break;
             case "Sewers": Sewers(); break;
             default: Debug.LogError("No scene named " + scene); break;
         }
+    }
+
+    static void Start() {
+        Game(null, false,
+            "##########",
+            "#........#",
+            "#.>....Q.#",
+            "#........#",
+            "#...@....#",
+            "#........#",
+            "#.u....T.#",
+            "#........#",
+            "##########");
+        WayOn(placed['>'][0], "Load");
+        Activatable quit = placed['Q'][0].GetComponent<Activatable>();
+        Call(ref quit.onActivation, quit, "Quit");
+        MenuMusic();
+    }
+
+    /// <summary>A portal to each area, open once LoadChecker has recorded the area as reached.</summary>
+    static void Load() {
+        Game(null, false,
+            "##########",
+            "#........#",
+            "#.1..2..3#",
+            "#........#",
+            "#.4..5..6#",
+            "#........#",
+            "#....@...#",
+            "#........#",
+            "##########");
+        string[] scenes = { "Sewers", "Rat Boss", "Castle Basement", "Skele Boss", "Castle", "King Boss" };
+        for (int i = 0; i < scenes.Length; i++) {
+            LoadObject portal = placed[(char)('1' + i)][0].AddComponent<LoadObject>();
+            portal.sceneToLoad = scenes[i];
+            portal.boundVariableName = scenes[i].Replace(" ", "");
+            portal.lockedSprite = Art("x locked");
+            portal.unlockedSprite = Art((i + 1) + " " + scenes[i]);
+        }
+        MenuMusic();
+    }
+
+    static void Credits() {
+        MainCamera();
+        Make("Credits", Vector2.zero, null, "Credits");
+        Cutscene cutscene = new GameObject("Cutscene").AddComponent<Cutscene>();
+        cutscene.cutSceneLength = 10;
+        cutscene.nextSceneName = "Start";
+        new GameObject("Load Checker").AddComponent<LoadChecker>();
+        MenuMusic();
+    }
+
+    static void MainCamera() {
+        GameObject cam = Make("Main Camera", Vector2.zero);
+        cam.tag = "MainCamera";
+        cam.AddComponent<Camera>().orthographicSize = 5.5f;
+    }
+
+    static void MenuMusic() {
+        GameObject go = new GameObject("Menu Music");
+        go.AddComponent<AudioSource>().clip = Sound("Menu Theme", 60);
+        go.GetComponent<AudioSource>().loop = true;
+        go.AddComponent<MenuMusic>();
     }
 
     static void Sewers() {
@@ -53,8 +119,11 @@ public static class Scenes {
         ['D'] = (pos, room) => Unlockable<Door>("Door", pos, room, "Door", false),
         ['L'] = (pos, room) => Unlockable<Activatable>("Locked Gate", pos, room, "/gate", true),
         ['H'] = (pos, room) => Unlockable<Activatable>("Ladder", pos, room, "H ladder", false),
+        ['>'] = (pos, room) => Unlockable<Activatable>("Play", pos, room, ">play", false),
+        ['Q'] = (pos, room) => Unlockable<Activatable>("Quit", pos, room, "Quit", false),
         ['u'] = (pos, room) => Make("Unit", pos, room, "unit", 1).AddComponent<Unit>().gameObject,
         ['T'] = (pos, room) => Make("Unit Target", pos, room, "Target"),
+        ['1'] = Portal, ['2'] = Portal, ['3'] = Portal, ['4'] = Portal, ['5'] = Portal, ['6'] = Portal,
     };
 
     /// <summary>What every game scene holds: camera, grid, game controller, audio, UI, player and
@@ -63,9 +132,7 @@ public static class Scenes {
         placed = legend.Keys.Concat("@").ToDictionary(c => c, c => new List<GameObject>());
         int height = map.Length, width = map[0].Length;
 
-        GameObject cam = Make("Main Camera", Vector2.zero);
-        cam.tag = "MainCamera";
-        cam.AddComponent<Camera>().orthographicSize = 5.5f;
+        MainCamera();
 
         prefabs = Make("Prefabs", Vector2.zero).transform;
         prefabs.gameObject.SetActive(false);
@@ -131,6 +198,7 @@ public static class Scenes {
         foreach (GameObject unit in placed['u']) unit.GetComponent<Unit>().target = placed['T'][0].transform;
 
         UI(player);
+        new GameObject("Load Checker").AddComponent<LoadChecker>();
     }
 
     static void UI(GameObject player) {
@@ -204,6 +272,12 @@ public static class Scenes {
         Activatable chandelier = go.AddComponent<Activatable>();
         chandelier.onSound = Sound("Chandelier Crash");
         Call(ref chandelier.onActivation, chandelier, "KillObjects");
+        return go;
+    }
+
+    static GameObject Portal(Vector2 pos, Transform room) {
+        GameObject go = Make("Portal", pos, room, "x locked");
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
         return go;
     }
 

@@ -73,14 +73,13 @@ namespace UnityEngine {
 
             foreach (Animator a in LiveComponents<Animator>()) a.Show();
 
+            if (sceneToLoad != null) LoadNow();
             foreach (var d in doomed.ToArray())
                 if (d.Value <= Time.now + 1e-6) {
                     doomed.Remove(d);
                     DestroyNow(d.Key);
                 }
             Input.EndFrame();
-
-            if (sceneToLoad != null) LoadNow();
         }
 
         /// <summary>Removes every object, kept ones too, so that a new game starts from nothing.</summary>
