@@ -22,6 +22,11 @@ public static class Scenes {
             case "Load": Load(); break;
             case "Credits": Credits(); break;
             case "Sewers": Sewers(); break;
+            case "Rat Boss": RatBoss(); break;
+            case "Castle Basement": Area("Castle Basement", "Skele Boss"); break;
+            case "Skele Boss": SkeleBoss(); break;
+            case "Castle": Area("Castle", "King Boss"); break;
+            case "King Boss": KingBoss(); break;
             default: Debug.LogError("No scene named " + scene); break;
         }
     }
@@ -106,6 +111,143 @@ public static class Scenes {
         WayOn(placed['H'][0], "Rat Boss");
     }
 
+    static void Area(string name, string next) {
+        Game(name + " Theme", false,
+            "##########",
+            "#...#...H#",
+            "#...#..###",
+            "#........#",
+            "#.@....p.#",
+            "#........#",
+            "#..BB....#",
+            "#........#",
+            "##########");
+        WayOn(placed['H'][0], next);
+    }
+
+    static void RatBoss() {
+        Game("Sewer Theme", true,
+            "##########",
+            "#........#",
+            "#.o....o.#",
+            "#...R....#",
+            "#........#",
+            "#........#",
+            "#.o.@..o.#",
+            "#........#",
+            "##########");
+    }
+
+    static void SkeleBoss() {
+        Game("Castle Basement Theme", true,
+            "##########",
+            "#o......o#",
+            "#........#",
+            "#........#",
+            "#...S....#",
+            "#........#",
+            "#....@...#",
+            "#o......o#",
+            "##########");
+    }
+
+    static void KingBoss() {
+        Game("Castle Theme", true,
+            "##########",
+            "#........#",
+            "#........#",
+            "#...K....#",
+            "#........#",
+            "#........#",
+            "#......@.#",
+            "#........#",
+            "##########");
+    }
+
+    /// <summary>The rat slides along its row or column every other turn; rats come at 4 and 2.</summary>
+    static GameObject RatBossAt(Vector2 pos, Transform room) {
+        GameObject go = Boss("Rat Boss", pos, room, "Rat Boss", 10);
+        RatBoss boss = go.AddComponent<RatBoss>();
+        boss.ratPrefab = Prefab("Rat", () => Enemy<PathEnemy>("Rat", Vector2.zero, prefabs, "rat", 1));
+        boss.moveSound = Sound("Rat Boss Slide");
+        // Two pegs a health point, the bar shrinking from the right along the top and bottom walls.
+        for (int i = 0; i < 10; i++) {
+            boss.healthPegs.Add(Peg(room, i, 0));
+            boss.healthPegs.Add(Peg(room, i, 8));
+        }
+        return go;
+    }
+
+    /// <summary>The skeleton telegraphs floor and long attacks; each hit leaves remains that raise a
+    /// skeleton.</summary>
+    static GameObject SkeleBossAt(Vector2 pos, Transform room) {
+        GameObject go = Boss("Skele Boss", pos, room, "Skele Boss", 5);
+        SkeleBoss boss = go.AddComponent<SkeleBoss>();
+        boss.debrisPrefab = DebrisPrefab();
+        boss.remainsPrefab = Prefab("Remains", RemainsPrefab);
+        boss.woundedSfx = Sound("Skele Boss Wounded");
+        boss.aboutToHitSfx = Sound("Skele Boss About To Hit");
+        boss.longAttackSfx = Sound("Skele Boss Long Attack");
+        boss.floorAttackSfx = Sound("Skele Boss Floor Attack");
+        for (int i = 0; i < 5; i++) boss.healthPegs.Add(Peg(room, i, 0));
+        Health health = go.GetComponent<Health>();
+        Call(ref health.onHealthAdjust, boss, "GetHurt");
+        Call(ref health.onHealthAdjust, boss, "SpawnRemains", 1);
+        Call(ref health.onDeath, boss, "OnDeath");
+        return go;
+    }
+
+    /// <summary>The king telegraphs ground, long and diagonal attacks (shown as '!') and walks every
+    /// other idle turn.</summary>
+    static GameObject KingBossAt(Vector2 pos, Transform room) {
+        GameObject go = Boss("King Boss", pos, room, "King", 5);
+        Animator anim = go.GetComponent<Animator>();
+        anim.stateBools = new[] { "ShouldGroundAttack", "ShouldLongAttack" };
+        anim.stateSprites = new[] { Art("!King winding up"), Art("!King winding up") };
+        KingBoss boss = go.AddComponent<KingBoss>();
+        boss.debrisPrefab = DebrisPrefab();
+        boss.groundAtkSFX = Sound("King Ground Attack");
+        boss.moveSound = Sound("King Step");
+        Health health = go.GetComponent<Health>();
+        Call(ref health.onHealthAdjust, boss, "Blink");
+        Call(ref health.onDeath, boss, "OnDeath");
+        return go;
+    }
+
+    static GameObject Boss(string name, Vector2 pos, Transform room, string sprite, int health) {
+        GameObject go = Shows(Solid(Make(name, pos, room, sprite, 1), "Default"), sprite);
+        go.tag = "Boss";
+        Health h = go.AddComponent<Health>();
+        h.maxHealth = h.curHealth = health;
+        h.deathSound = Sound(name + " Death");
+        return go;
+    }
+
+    // A peg on a wall row of the boss's room: col and row count from the room's top left.
+    static GameObject Peg(Transform room, int col, int row) {
+        return Make("Health Peg", (Vector2)room.position + new Vector2(col - 4.5f, 4 - row), room, "+peg", 2);
+    }
+
+    static GameObject DebrisPrefab() {
+        return Prefab("Debris", () => {
+            GameObject debris = Make("Debris", Vector2.zero, prefabs, "x debris", 3);
+            debris.AddComponent<Debris>().sfx = Sound("Debris");
+            return debris;
+        });
+    }
+
+    static GameObject RemainsPrefab() {
+        GameObject remains = Solid(Make("Remains", Vector2.zero, prefabs, "bones", 1), "Default");
+        remains.tag = "Enemy";
+        remains.AddComponent<Health>().maxHealth = remains.GetComponent<Health>().curHealth = 1;
+        SkeleRemains script = remains.AddComponent<SkeleRemains>();
+        script.skelePrefab = Enemy<PathEnemy>("Skeleton", Vector2.zero, prefabs, "zombie skeleton", 2);
+        script.countdownNumbers = Enumerable.Range(0, 4).Select(n => Art(n.ToString())).ToArray();
+        script.counter = Make("Counter", Vector2.zero, remains.transform, "3", 2).GetComponent<SpriteRenderer>();
+        script.spawnSound = Sound("Skeleton Rises");
+        return remains;
+    }
+
     static readonly Dictionary<char, Func<Vector2, Transform, GameObject>> legend = new Dictionary<char, Func<Vector2, Transform, GameObject>> {
         ['#'] = (pos, room) => Solid(Make("Wall", pos, room, "#wall"), "Unwalkable"),
         ['p'] = (pos, room) => Enemy<PathEnemy>("Path Enemy", pos, room, "path enemy", 2),
@@ -123,6 +265,10 @@ public static class Scenes {
         ['Q'] = (pos, room) => Unlockable<Activatable>("Quit", pos, room, "Quit", false),
         ['u'] = (pos, room) => Make("Unit", pos, room, "unit", 1).AddComponent<Unit>().gameObject,
         ['T'] = (pos, room) => Make("Unit Target", pos, room, "Target"),
+        ['o'] = (pos, room) => { GameObject go = Make("Spawn Point", pos, room); go.tag = "SpawnPoint"; return go; },
+        ['R'] = RatBossAt,
+        ['S'] = SkeleBossAt,
+        ['K'] = KingBossAt,
         ['1'] = Portal, ['2'] = Portal, ['3'] = Portal, ['4'] = Portal, ['5'] = Portal, ['6'] = Portal,
     };
 
@@ -285,15 +431,16 @@ public static class Scenes {
     static GameObject KeyCarrier(Vector2 pos, Transform room) {
         GameObject go = Enemy<PathEnemy>("Path Enemy", pos, room, "Path enemy with a key", 2);
         Health health = go.GetComponent<Health>();
-        GameObject key = Prefab("Key", "key");
-        if (key.GetComponent<Activatable>() == null) {
-            key.AddComponent<BoxCollider2D>().isTrigger = true;
-            Activatable pickUp = key.AddComponent<Activatable>();
+        GameObject key = Prefab("Key", () => {
+            GameObject k = Make("Key", Vector2.zero, prefabs, "key");
+            k.AddComponent<BoxCollider2D>().isTrigger = true;
+            Activatable pickUp = k.AddComponent<Activatable>();
             pickUp.selfActivated = true;
             pickUp.onSound = Sound("Key Pickup");
             Call(ref pickUp.onActivation, pickUp, "AddKey");
-            Call(ref pickUp.onActivation, key, "SetActive", false);
-        }
+            Call(ref pickUp.onActivation, k, "SetActive", false);
+            return k;
+        });
         Call(ref health.onDeath, health, "SpawnLoot", key);
         return go;
     }
@@ -332,18 +479,24 @@ public static class Scenes {
     }
 
     // What an animator controller would show: idle, or the sprite of a bool state that is on.
-    static void Shows(GameObject go, string idle, string state = null, string stateSprite = null) {
+    static GameObject Shows(GameObject go, string idle, string state = null, string stateSprite = null) {
         Animator anim = go.AddComponent<Animator>();
         anim.idleSprite = Art(idle);
         if (state != null) {
             anim.stateBools = new[] { state };
             anim.stateSprites = new[] { Art(stateSprite) };
         }
+        return go;
     }
 
     static GameObject Prefab(string name, string sprite, int order = 0) {
+        return Prefab(name, () => Make(name, Vector2.zero, prefabs, sprite, order));
+    }
+
+    // One of each prefab in a scene, under the inactive holder.
+    static GameObject Prefab(string name, Func<GameObject> make) {
         Transform existing = prefabs.Find(name);
-        return existing != null ? existing.gameObject : Make(name, Vector2.zero, prefabs, sprite, order);
+        return existing != null ? existing.gameObject : make();
     }
 
     static GameObject Make(string name, Vector2 position, Transform parent = null, string sprite = null, int order = 0) {

@@ -30,6 +30,8 @@ public class GameController : MonoBehaviour {
     }
 
     IEnumerator Turn() {
+        // A turn lasts at least a step of the player's, so that one short touch is one turn.
+        float end = Time.time + player.speed;
         turnState = TurnState.ReservingTiles;
         audioManager.NewTurn();
 
@@ -51,7 +53,7 @@ public class GameController : MonoBehaviour {
             Health health = (m != null) ? m.GetComponent<Health>() : null;
             if (m != null && (health == null || health.curHealth > 0)) m.PerformMove();
         }
-        while (movers.Exists(m => m != null && m.isPerforming)) yield return null;
+        while (movers.Exists(m => m != null && m.isPerforming) || Time.time < end) yield return null;
 
         ReleaseTiles();
         turnState = TurnState.AwaitingTurn;

@@ -40,8 +40,7 @@ public class MovementObject : MonoBehaviour {
 
     /// <summary>
     /// Walks to t after timeOffset seconds. A tile where another mover stands is not entered, unless
-    /// it is a block that a push sends on, so an attack never ends with two movers on one tile: the
-    /// mover stays where it is for the time of a step.
+    /// it is a block that a push sends on, so an attack never ends with two movers on one tile.
     /// </summary>
     public virtual IEnumerator WalkToTile(Tile t, float timeOffset = 0) {
         isPerforming = true;
@@ -50,7 +49,6 @@ public class MovementObject : MonoBehaviour {
         Transform occupant = grid.TileContains(t);
         MovementObject other = (occupant != null) ? occupant.GetComponent<MovementObject>() : null;
         if (other != null && other != this && !(other.CompareTag("Pushable") && other.reservedTile != t)) {
-            yield return new WaitForSeconds(speed);
             isPerforming = false;
             yield break;
         }

@@ -13,6 +13,7 @@ static class Play {
 
     public static void Scene(string name) {
         PlayerPrefs.path = Prefs;
+        Random.InitState(1);
         Host.Start(name);
         Assert.Empty(Engine.Errors);
     }
@@ -23,6 +24,7 @@ static class Play {
 
     public static void Map(System.Action setup, params string[] map) {
         PlayerPrefs.path = Prefs;
+        Random.InitState(1);
         Engine.Reset();
         Screen.width = 12;
         Screen.height = 11;
@@ -50,6 +52,16 @@ static class Play {
 
     public static Vector2 World(int col, int row) {
         return Camera.main.ScreenToWorldPoint(new Vector3(col + 1.5f, Screen.height - row - 1.5f));
+    }
+
+    /// <summary>What the log (standard error) shows while play runs.</summary>
+    public static string Logged(System.Action play) {
+        TextWriter error = System.Console.Error;
+        StringWriter log = new StringWriter();
+        System.Console.SetError(log);
+        try { play(); }
+        finally { System.Console.SetError(error); }
+        return log.ToString();
     }
 
     public static T One<T>() where T : Object { return Object.FindObjectsOfType<T>().Single(); }

@@ -1,25 +1,14 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>Job 11: the sound log, and the AudioManager's queue and pool of players.</summary>
 public class SoundTests {
-    static string Logged(Action play) {
-        TextWriter error = Console.Error;
-        StringWriter log = new StringWriter();
-        Console.SetError(log);
-        try { play(); }
-        finally { Console.SetError(error); }
-        return log.ToString();
-    }
-
     static AudioClip Clip(string name) { return AudioClip.Create(name, 4410, 1, 44100, false); }
 
     [Fact]
     public void LevelMusicQueuedEffectsAndImmediateEffectsAreLogged() {
-        string log = Logged(() => {
+        string log = Play.Logged(() => {
             Play.Scene("Sewers");
             Play.Step(0, 1);
             Play.Step(1, 0, 2);
@@ -34,7 +23,7 @@ public class SoundTests {
     [Fact]
     public void QueueHoldsThreeCopiesOfAClipAndDropsTheFirstSecondAndEachTurn() {
         AudioClip early = Clip("Early"), snap = Clip("Snap");
-        string log = Logged(() => {
+        string log = Play.Logged(() => {
             Play.Map(() => Play.One<AudioManager>().QueueSound(early), "##########", "#@.......#",
                 "#........#", "#........#", "#........#", "#........#", "#........#", "#........#", "##########");
             AudioManager audio = Play.One<AudioManager>();
