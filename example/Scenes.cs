@@ -258,11 +258,11 @@ public static class Scenes {
         ['I'] = (pos, room) => Pillar(pos, room),
         ['Y'] = (pos, room) => Chandelier(pos, room),
         ['P'] = (pos, room) => KeyCarrier(pos, room),
-        ['D'] = (pos, room) => Unlockable<Door>("Door", pos, room, "Door", false),
-        ['L'] = (pos, room) => Unlockable<Activatable>("Locked Gate", pos, room, "/gate", true),
-        ['H'] = (pos, room) => Unlockable<Activatable>("Ladder", pos, room, "H ladder", false),
-        ['>'] = (pos, room) => Unlockable<Activatable>("Play", pos, room, ">play", false),
-        ['Q'] = (pos, room) => Unlockable<Activatable>("Quit", pos, room, "Quit", false),
+        ['D'] = (pos, room) => Usable<Door>("Door", pos, room, "Door", false),
+        ['L'] = (pos, room) => Usable<Activatable>("Locked Gate", pos, room, "/gate", true),
+        ['H'] = (pos, room) => Usable<Activatable>("Ladder", pos, room, "H ladder", false),
+        ['>'] = (pos, room) => Usable<Activatable>("Play", pos, room, ">play", false),
+        ['Q'] = (pos, room) => Usable<Activatable>("Quit", pos, room, "Quit", false),
         ['u'] = (pos, room) => Make("Unit", pos, room, "unit", 1).AddComponent<Unit>().gameObject,
         ['T'] = (pos, room) => Make("Unit Target", pos, room, "Target"),
         ['o'] = (pos, room) => { GameObject go = Make("Spawn Point", pos, room); go.tag = "SpawnPoint"; return go; },
@@ -275,7 +275,7 @@ public static class Scenes {
     /// <summary>What every game scene holds: camera, grid, game controller, audio, UI, player and
     /// the rooms of its map.</summary>
     public static void Game(string music, bool bossLevel, params string[] map) {
-        placed = legend.Keys.Concat("@").ToDictionary(c => c, c => new List<GameObject>());
+        placed = legend.Keys.ToDictionary(c => c, c => new List<GameObject>());
         int height = map.Length, width = map[0].Length;
 
         MainCamera();
@@ -343,11 +343,11 @@ public static class Scenes {
             }
         foreach (GameObject unit in placed['u']) unit.GetComponent<Unit>().target = placed['T'][0].transform;
 
-        UI(player);
+        UI();
         new GameObject("Load Checker").AddComponent<LoadChecker>();
     }
 
-    static void UI(GameObject player) {
+    static void UI() {
         GameObject ui = Make("UI", Vector2.zero);
         ui.tag = "UI";
         UI script = ui.AddComponent<UI>();
@@ -362,8 +362,8 @@ public static class Scenes {
         foreach (var (name, x, method) in new[] { ("Restart", -1, "Restart"), ("Menu", 1, "MainMenu") }) {
             GameObject button = Make(name, new Vector2(x, -1), buttons, name, 3);
             button.AddComponent<BoxCollider2D>().isTrigger = true;
-            ButtonScript script2 = button.AddComponent<ButtonScript>();
-            Call(ref script2.onButtonPress, script2, method);
+            ButtonScript press = button.AddComponent<ButtonScript>();
+            Call(ref press.onButtonPress, press, method);
         }
     }
 
@@ -445,9 +445,9 @@ public static class Scenes {
         return go;
     }
 
-    /// <summary>A solid object the player activates by stepping into it; a locked one opens with a
-    /// key and then lets the player through.</summary>
-    static GameObject Unlockable<T>(string name, Vector2 pos, Transform room, string sprite, bool locked) where T : Activatable {
+    /// <summary>A solid object the player uses by stepping into it; a locked one opens with a key
+    /// and then lets the player through.</summary>
+    static GameObject Usable<T>(string name, Vector2 pos, Transform room, string sprite, bool locked) where T : Activatable {
         GameObject go = Solid(Make(name, pos, room, sprite), "Unwalkable");
         T script = go.AddComponent<T>();
         script.selfActivated = true;

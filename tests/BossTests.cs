@@ -9,12 +9,6 @@ public class BossTests {
     static int Count(string name) { return Object.FindObjectsOfType<Transform>().Count(t => t.name == name); }
     static string Scene { get { return SceneManager.GetActiveScene().name; } }
 
-    static string[] Room(params (int row, string text)[] rows) {
-        string[] map = { "##########", "#........#", "#........#", "#........#", "#........#", "#........#", "#........#", "#........#", "##########" };
-        foreach (var (row, text) in rows) map[row] = text;
-        return map;
-    }
-
     [Fact]
     public void RatBossSlidesLosesPegsCallsRatsAndLeadsOn() {
         Play.Scene("Rat Boss");
@@ -40,7 +34,7 @@ public class BossTests {
 
     [Fact]
     public void RatBossSlideHurtsThePlayerOnItsPathAndStopsAtAWall() {
-        Play.Map(Room((2, "#.R.@.#..#")));
+        Play.Map(Play.Room((2, "#.R.@.#..#")));
         Play.Step(-1, 0);
         Assert.Equal("#..@.R#..#", Play.Row(2));
         Assert.Equal(2, PlayerHealth);
@@ -85,7 +79,7 @@ public class BossTests {
 
     [Fact]
     public void KingStrikesTheNextTurnOnlyIfThePlayerStayed() {
-        Play.Map(Room((4, "#...K....#"), (5, "#.....@..#")));
+        Play.Map(Play.Room((4, "#...K....#"), (5, "#.....@..#")));
         Play.Step(-1, 0);
         Assert.Equal('!', Play.At(4, 4));
         Play.Step(1, 0);
@@ -94,7 +88,7 @@ public class BossTests {
 
     [Fact]
     public void KingAimsALongAttackAlongAnExactDiagonal() {
-        Play.Map(Room((4, "#...K....#"), (6, "#......@.#")));
+        Play.Map(Play.Room((4, "#...K....#"), (6, "#......@.#")));
         Play.Step(0, 1);
         Assert.Equal('!', Play.At(4, 4));
         Assert.Contains(Play.One<Grid>().TileFromPosition(Play.World(6, 6)), Play.One<KingBoss>().attackTiles);
@@ -103,7 +97,7 @@ public class BossTests {
 
     [Fact]
     public void SkeleLongAttackDebrisStopsAtAWall() {
-        Play.Map(Room((4, "#S..#..@.#")));
+        Play.Map(Play.Room((4, "#S..#..@.#")));
         Play.Step(1, 0);
         string log = Play.Logged(() => Play.Step(-1, 0));
         Assert.Equal(3, log.Split('\n').Count(line => line == "[sound] Debris"));

@@ -2,16 +2,7 @@ using UnityEngine;
 using Xunit;
 
 public class CombatTests {
-    static readonly string[] Room = {
-        "##########",
-        "#@.......#",
-        "#.p......#",
-        "#........#",
-        "#........#",
-        "#........#",
-        "#........#",
-        "#........#",
-        "##########" };
+    static readonly string[] Room = Play.Room((1, "#@.......#"), (2, "#.p......#"));
 
     [Fact]
     public void HealthIsCappedAtMaxAndAtZeroTheMoverIsRemoved() {

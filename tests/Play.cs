@@ -40,6 +40,13 @@ static class Play {
     // Columns and rows count from the room's top left corner; the screen has a tile of margin.
     public static void Touch(int col, int row, float seconds = 0.1f) { Host.Touch(col + 1, row + 1, seconds); }
     public static string Row(int row) { return Host.View().Split('\n')[row + 1].Substring(1, 10); }
+    /// <summary>An empty walled room with the given rows replaced.</summary>
+    public static string[] Room(params (int row, string text)[] rows) {
+        string[] map = { "##########", "#........#", "#........#", "#........#", "#........#", "#........#", "#........#", "#........#", "##########" };
+        foreach (var (row, text) in rows) map[row] = text;
+        return map;
+    }
+
     public static char At(int col, int row) { return Row(row)[col]; }
 
     /// <summary>Touches two tiles from the player in a direction: a step that way.</summary>

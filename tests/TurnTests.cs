@@ -2,16 +2,7 @@ using UnityEngine;
 using Xunit;
 
 public class TurnTests {
-    static readonly string[] Room = {
-        "##########",
-        "#........#",
-        "#........#",
-        "#@......p#",
-        "#........#",
-        "#........#",
-        "#........#",
-        "#........#",
-        "##########" };
+    static readonly string[] Room = Play.Room((3, "#@......p#"));
 
     [Fact]
     public void EnemyMovesOnlyAfterThePlayerHasMoved() {
@@ -35,7 +26,7 @@ public class TurnTests {
 
     [Fact]
     public void BlockedStepCancelsTheTurn() {
-        Play.Map(Room[0], Room[1], Room[2], "#.......p#", Room[4], Room[5], "#B@......#", Room[7], Room[8]);
+        Play.Map(Play.Room((3, "#.......p#"), (6, "#B@......#")));
         Play.Touch(0, 6, 1);
         Assert.Equal("#B@......#", Play.Row(6));
         Assert.Equal('p', Play.At(8, 3));

@@ -95,7 +95,6 @@ namespace UnityEngine {
         public static Color green { get { return new Color(0, 1, 0); } }
         public static Color yellow { get { return new Color(1, 0.92f, 0.016f); } }
         public static Color white { get { return new Color(1, 1, 1); } }
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
     }
 
     [Serializable]

@@ -46,7 +46,6 @@ namespace UnityEngine {
 
         internal override bool IsDestroyed { get { return destroyed; } }
         public Transform transform { get { return (Transform)components[0]; } }
-        public bool activeSelf { get { return active; } }
         public bool activeInHierarchy {
             get { return active && !destroyed && (ReferenceEquals(transform.parent, null) || transform.parent.gameObject.activeInHierarchy); }
         }
