@@ -19,7 +19,8 @@ namespace UnityEngine {
         public static implicit operator bool(Object o) { return !IsNull(o); }
         public override string ToString() { return name; }
 
-        public static void Destroy(Object obj, float t = 0) { Engine.Destroy((obj as Component)?.gameObject ?? (GameObject)obj, t); }
+        /// <summary>The game destroys whole objects only, at the end of the frame or after t seconds.</summary>
+        public static void Destroy(Object obj, float t = 0) { Engine.Destroy((GameObject)obj, t); }
         public static void DontDestroyOnLoad(Object target) { ((target as Component)?.gameObject ?? (GameObject)target).transform.root.gameObject.kept = true; }
         public static T[] FindObjectsOfType<T>() where T : Object {
             return Engine.Live().SelectMany(go => go.components).OfType<T>().ToArray();
