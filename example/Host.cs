@@ -10,12 +10,13 @@ using UnityEngine.SceneManagement;
 public static class Host {
     public const float FrameTime = 0.02f;
 
-    public static void Start(string scene) {
+    /// <summary>Starts afresh in a scene, built by Scenes.Build unless another builder is given.</summary>
+    public static void Start(string scene, Action<string> builder = null) {
         Engine.Reset();
         // A room and a tile of margin round it, so that a door in a wall can be touched beyond.
         Screen.width = 12;
         Screen.height = 11;
-        Engine.SceneBuilder = Scenes.Build;
+        Engine.SceneBuilder = builder ?? Scenes.Build;
         SceneManager.LoadScene(scene);
         Run(1);
     }

@@ -1,13 +1,10 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>Jobs 12 to 14: the three boss fights, and the rules of their attacks.</summary>
 public class BossTests {
-    static int PlayerHealth { get { return Play.Player.GetComponent<Health>().curHealth; } }
     static int Count(string name) { return Object.FindObjectsOfType<Transform>().Count(t => t.name == name); }
-    static string Scene { get { return SceneManager.GetActiveScene().name; } }
 
     [Fact]
     public void RatBossSlidesLosesPegsCallsRatsAndLeadsOn() {
@@ -29,7 +26,7 @@ public class BossTests {
         Assert.InRange(Count("Rat(Clone)"), 2, 3);
         boss.AdjustHealth(-2);
         Host.Run(2.5f);
-        Assert.Equal("Castle Basement", Scene);
+        Assert.Equal("Castle Basement", Play.ActiveScene);
     }
 
     [Fact]
@@ -37,7 +34,7 @@ public class BossTests {
         Play.Map(Play.Room((2, "#.R.@.#..#")));
         Play.Step(-1, 0);
         Assert.Equal("#..@.R#..#", Play.Row(2));
-        Assert.Equal(2, PlayerHealth);
+        Assert.Equal(2, Play.PlayerHealth);
     }
 
     [Fact]
@@ -46,7 +43,7 @@ public class BossTests {
         string log = Play.Logged(() => Play.Step(0, -1));
         Assert.Contains("[sound] Skele Boss About To Hit", log);
         log = Play.Logged(() => Play.Step(-1, 0));
-        Assert.Equal(2, PlayerHealth);
+        Assert.Equal(2, Play.PlayerHealth);
         Assert.Equal(8, log.Split('\n').Count(line => line == "[sound] Debris"));
 
         Play.Step(0, -1);
@@ -59,7 +56,7 @@ public class BossTests {
         Health boss = Play.One<SkeleBoss>().GetComponent<Health>();
         boss.AdjustHealth(-boss.curHealth);
         Host.Run(5.5f);
-        Assert.Equal("Castle", Scene);
+        Assert.Equal("Castle", Play.ActiveScene);
     }
 
     [Fact]
@@ -68,13 +65,13 @@ public class BossTests {
         Play.Step(0, -1, 3);
         Assert.Equal('!', Play.At(5, 3));
         Play.Step(-1, 0);
-        Assert.Equal(2, PlayerHealth);
+        Assert.Equal(2, Play.PlayerHealth);
 
         Play.One<KingBoss>().GetComponent<Health>().curHealth = 1;
         Play.Step(1, 0, 2);
         Assert.True(Play.Player.GetComponent<PlayerScript>().overrideMovement);
         Host.Run(7);
-        Assert.Equal("Credits", Scene);
+        Assert.Equal("Credits", Play.ActiveScene);
     }
 
     [Fact]
@@ -83,7 +80,7 @@ public class BossTests {
         Play.Step(-1, 0);
         Assert.Equal('!', Play.At(4, 4));
         Play.Step(1, 0);
-        Assert.Equal(3, PlayerHealth);
+        Assert.Equal(3, Play.PlayerHealth);
     }
 
     [Fact]

@@ -6,7 +6,6 @@ using Xunit;
 
 /// <summary>Job 15: the menus, the areas reached, and the menu music.</summary>
 public class MenuTests {
-    static string Scene { get { return SceneManager.GetActiveScene().name; } }
 
     static void Load(string scene) {
         SceneManager.LoadScene(scene);
@@ -19,17 +18,17 @@ public class MenuTests {
         Play.Scene("Start");
         Play.Step(0, -1, 2);
         Play.Step(-1, 0, 2);
-        Assert.Equal("Load", Scene);
+        Assert.Equal("Load", Play.ActiveScene);
         Assert.Equal("#.1..x..x#", Play.Row(2));
 
         Play.Step(-1, 0, 3);
         Play.Step(0, -1, 2);
-        Assert.Equal("Load", Scene);
+        Assert.Equal("Load", Play.ActiveScene);
         Play.Step(0, -1, 2);
-        Assert.Equal("Sewers", Scene);
+        Assert.Equal("Sewers", Play.ActiveScene);
 
         Host.Key(KeyCode.Escape, 0.6f);
-        Assert.Equal("Start", Scene);
+        Assert.Equal("Start", Play.ActiveScene);
     }
 
     [Fact]
@@ -50,7 +49,7 @@ public class MenuTests {
         Host.Run(9);
         Assert.Equal('C', Play.At(5, 4));
         Host.Run(1);
-        Assert.Equal("Start", Scene);
+        Assert.Equal("Start", Play.ActiveScene);
     }
 
     [Fact]

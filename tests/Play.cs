@@ -11,10 +11,10 @@ using Xunit;
 static class Play {
     public static readonly string Prefs = Path.Combine(Path.GetTempPath(), "dungeon-tests", "PlayerPrefs.txt");
 
-    public static void Scene(string name) {
+    public static void Scene(string name, System.Action<string> builder = null) {
         PlayerPrefs.path = Prefs;
         Random.InitState(1);
-        Host.Start(name);
+        Host.Start(name, builder);
         Assert.Empty(Engine.Errors);
     }
 
@@ -23,18 +23,10 @@ static class Play {
     public static void Map(params string[] map) { Map(null, map); }
 
     public static void Map(System.Action setup, params string[] map) {
-        PlayerPrefs.path = Prefs;
-        Random.InitState(1);
-        Engine.Reset();
-        Screen.width = 12;
-        Screen.height = 11;
-        Engine.SceneBuilder = name => {
+        Scene("Test", name => {
             Scenes.Game("Theme", false, map);
             setup?.Invoke();
-        };
-        SceneManager.LoadScene("Test");
-        Host.Run(1);
-        Assert.Empty(Engine.Errors);
+        });
     }
 
     // Columns and rows count from the room's top left corner; the screen has a tile of margin.
@@ -76,5 +68,7 @@ static class Play {
         return Object.FindObjectsOfType<T>().Single(c => (Vector2)c.transform.position == World(col, row));
     }
     public static GameObject Player { get { return GameObject.FindGameObjectWithTag("Player"); } }
+    public static int PlayerHealth { get { return Player.GetComponent<Health>().curHealth; } }
+    public static string ActiveScene { get { return SceneManager.GetActiveScene().name; } }
     public static GameController Controller { get { return One<GameController>(); } }
 }

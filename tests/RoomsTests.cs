@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>Jobs 7 to 10 in "Sewers": keys, doors, death and reload, the HUD.</summary>
@@ -102,6 +101,6 @@ public class RoomsTests {
 
         Play.Touch(2, 4);
         Play.Touch(3, 4);
-        Assert.Equal("Start", SceneManager.GetActiveScene().name);
+        Assert.Equal("Start", Play.ActiveScene);
     }
 }

@@ -4,7 +4,6 @@ using Xunit;
 
 /// <summary>Jobs 2 to 6, played by touch in the first room of "Sewers".</summary>
 public class SewersTests {
-    static int PlayerHealth { get { return Play.Player.GetComponent<Health>().curHealth; } }
 
     [Fact]
     public void TouchStepsTowardThePointerAndAWallStopsTheStepAndTheTurn() {
@@ -43,17 +42,17 @@ public class SewersTests {
         Play.Touch(9, 2);
         Play.Touch(0, 2);
         Assert.Equal("#p@.#.._.#", Play.Row(2));
-        Assert.Equal(2, PlayerHealth);
+        Assert.Equal(2, Play.PlayerHealth);
     }
 
     [Fact]
     public void SlashEnemySlashesTheTilesAheadThenWalks() {
         Play.Scene("Sewers");
         foreach (var (col, row) in new[] { (2, 8), (9, 5), (9, 5), (9, 5), (9, 5) }) Play.Touch(col, row);
-        Assert.Equal(3, PlayerHealth);
+        Assert.Equal(3, Play.PlayerHealth);
         Play.Touch(6, 8);
         Assert.Equal("#.#._.@s.#", Play.Row(6));
-        Assert.Equal(2, PlayerHealth);
+        Assert.Equal(2, Play.PlayerHealth);
     }
 
     [Fact]
