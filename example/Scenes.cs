@@ -181,7 +181,7 @@ public static class Scenes {
     /// <summary>The skeleton telegraphs floor and long attacks; each hit leaves remains that raise a
     /// skeleton.</summary>
     static GameObject SkeleBossAt(Vector2 pos, Transform room) {
-        GameObject go = Boss("Skele Boss", pos, room, "Skele Boss", 5);
+        GameObject go = Boss("Skele Boss", pos, room, "Skele Boss", 4);
         SkeleBoss boss = go.AddComponent<SkeleBoss>();
         boss.debrisPrefab = DebrisPrefab();
         boss.remainsPrefab = Prefab("Remains", RemainsPrefab);
@@ -189,7 +189,7 @@ public static class Scenes {
         boss.aboutToHitSfx = Sound("Skele Boss About To Hit");
         boss.longAttackSfx = Sound("Skele Boss Long Attack");
         boss.floorAttackSfx = Sound("Skele Boss Floor Attack");
-        for (int i = 0; i < 5; i++) boss.healthPegs.Add(Peg(room, i, 0));
+        for (int i = 0; i < 4; i++) boss.healthPegs.Add(Peg(room, i, 0));
         Health health = go.GetComponent<Health>();
         Call(ref health.onHealthAdjust, boss, "GetHurt");
         Call(ref health.onHealthAdjust, boss, "SpawnRemains", 1);

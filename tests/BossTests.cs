@@ -38,7 +38,7 @@ public class BossTests {
     }
 
     [Fact]
-    public void SkeleBossTelegraphsStrikesLeavesRemainsThatRiseAndLeadsOn() {
+    public void SkeleBossTelegraphsStrikesLeavesRemainsThatRiseAndIsWonByFourHits() {
         Play.Scene("Skele Boss");
         string log = Play.Logged(() => Play.Step(0, -1));
         Assert.Contains("[sound] Skele Boss About To Hit", log);
@@ -47,14 +47,11 @@ public class BossTests {
         Assert.Equal(8, log.Split('\n').Count(line => line == "[sound] Debris"));
 
         Play.Step(0, -1);
-        Assert.Equal("++++######", Play.Row(0));
+        Assert.Equal("+++#######", Play.Row(0));
         Assert.Equal('3', Play.At(1, 7));
-        Play.Step(1, 0, 3);
-        Assert.Equal(0, Count("Remains(Clone)"));
+        Play.Step(0, -1, 3);
+        Assert.Equal(1, Play.PlayerHealth);
         Assert.Equal(1, Count("Skeleton(Clone)"));
-
-        Health boss = Play.One<SkeleBoss>().GetComponent<Health>();
-        boss.AdjustHealth(-boss.curHealth);
         Host.Run(5.5f);
         Assert.Equal("Castle", Play.ActiveScene);
     }
