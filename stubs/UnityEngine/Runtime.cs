@@ -64,7 +64,7 @@ namespace UnityEngine {
     /// <summary>Kept in a text file, one "key value" a line, so that progress outlives the program.</summary>
     public static class PlayerPrefs {
         static Dictionary<string, int> values;
-        static string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "dungeon", "PlayerPrefs.txt");
+        static string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "dungeon", "PlayerPrefs.txt");
 
         public static string path { get { return file; } set { file = value; values = null; } }
 
