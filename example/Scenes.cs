@@ -298,7 +298,7 @@ public static class Scenes {
             audioManager.bossMusic = Sound("Boss Theme", 60);
         }
 
-        // The grid is centred on the origin, as Grid.TileFromPosition expects.
+        // The grid is centred on the origin.
         GameObject grid = Make("Grid", Vector2.zero);
         grid.tag = "Grid";
         grid.AddComponent<Grid>().gridSize = new Vector2(width, height);

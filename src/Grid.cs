@@ -87,7 +87,7 @@ public class Grid : MonoBehaviour {
 
 	public Tile TileFromPosition(Vector2 pos){
 		Vector2 gridOffset = new Vector2 (gridSize.x / 2, gridSize.y / 2);
-		Vector2 newPos = (Vector2)transform.position + gridOffset + pos;
+		Vector2 newPos = pos - (Vector2)transform.position + gridOffset;
 		//SCALE
 		newPos *= 1f / tileDiameter;
 		// Clamping maps any outside position to an edge tile, so this never indexes out of range.

@@ -82,5 +82,10 @@ public class PathfindingTests {
         Assert.Same(grid.grid[0, 0], grid.TileFromPosition(new Vector2(-100, -100)));
         Assert.Same(grid.grid[9, 8], grid.TileFromPosition(new Vector2(100, 100)));
         Assert.Same(grid.grid[2, 4], grid.TileFromPosition(Play.World(2, 4)));
+
+        // A grid placed away from the origin finds its own tiles.
+        grid.transform.position = new Vector2(20, 0);
+        grid.CreateGrid();
+        Assert.Same(grid.grid[2, 4], grid.TileFromPosition(grid.grid[2, 4].worldPos));
     }
 }
