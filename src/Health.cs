@@ -27,10 +27,10 @@ public class Health : MonoBehaviour {
 	/// <param name="adj">Amount to adjust health.</param>
 	public void AdjustHealth(int adj){
 		curHealth += adj;
-		// Healing is capped at maxHealth. Reaching 0 or less schedules death, and listeners still
-		// fire afterwards with curHealth at or below 0.
+		// Healing is capped at maxHealth. Dropping to 0 or less schedules death once, and listeners
+		// still fire afterwards with curHealth at or below 0.
 		if(curHealth > maxHealth) curHealth = maxHealth;
-		else if(curHealth <= 0) Death();
+		else if(curHealth <= 0 && curHealth - adj > 0) Death();
 
 		if (onHealthAdjust != null)
 			onHealthAdjust.Invoke ();
@@ -75,9 +75,10 @@ public class Health : MonoBehaviour {
 		// reused.
 		if (obj.name.Contains("Key")) {	
 			Transform nonReload = transform.root.Find("NonReloadingObject");
-			if(nonReload == null) nonReload = Instantiate(new GameObject(), transform.root).transform;
+			if(nonReload == null) nonReload = new GameObject().transform;
 
 			nonReload.name = "NonReloadingObject";
+			nonReload.SetParent(transform.root);
 			transform.root.GetComponent<Level> ().nonReloadingObj = nonReload.gameObject;
 			
 			obj.transform.SetParent (nonReload);

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -11,8 +12,13 @@ public class CombatTests {
         health.AdjustHealth(5);
         Assert.Equal(health.maxHealth, health.curHealth);
 
-        health.AdjustHealth(-health.maxHealth);
-        Host.Run(0.1f);
+        // A second hit in the same frame does not make it die twice.
+        string log = Play.Logged(() => {
+            health.AdjustHealth(-health.maxHealth);
+            health.AdjustHealth(-1);
+            Host.Run(0.1f);
+        });
+        Assert.Single(Regex.Matches(log, "Enemy Death"));
         Assert.Empty(Object.FindObjectsOfType<PathEnemy>());
         Assert.Equal('.', Play.At(2, 2));
     }
