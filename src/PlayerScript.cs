@@ -61,7 +61,7 @@ public class PlayerScript : MovementObject
                         // left, 270 down. Any other angle takes no step.
                         touchControlsObj.transform.position = transform.position;
                         touchControlsObj.LookAt2DSnapped(endMousePos); ;
-                        switch (Mathf.CeilToInt(touchControlsObj.eulerAngles.z))
+                        switch (Mathf.RoundToInt(touchControlsObj.eulerAngles.z) % 360)
                         {
                             case 0:
                                 Move(grid.TileFromPosition(transform.position + transform.right));
