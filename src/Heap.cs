@@ -37,6 +37,13 @@ public class Heap<T> where T : IHeapItem<T> {
     }
 
     /// <summary>
+    /// Moves an item up after its cost was lowered.
+    /// </summary>
+    public void UpdateItem(T item) {
+        SortUp(item);
+    }
+
+    /// <summary>
     /// Items keep their HeapIndex from earlier searches, so the slot must also hold this item.
     /// </summary>
     public bool Contains(T item) {

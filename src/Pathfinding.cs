@@ -44,9 +44,10 @@ public class Pathfinding : MonoBehaviour {
 			});
 
 			foreach (Tile t in neighbours) {
-				// A blocked target is moved to a walkable neighbour that is not the start tile.
+				// A blocked target moves to its walkable neighbour of lowest fCost, not the start tile.
 				if (t.walkable && t.worldPos != startPos) {
 					targetTile = t;
+					break;
 				}
 			}
 		}
@@ -87,6 +88,8 @@ public class Pathfinding : MonoBehaviour {
 
 						if (!openSet.Contains (neighbour))
 							openSet.Add (neighbour);
+						else
+							openSet.UpdateItem (neighbour);
 					}
 				}
 			}
