@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 12 to 14: the three boss fights, and the rules of their attacks.</summary>
+/// <summary>The three boss fights, and the rules of their attacks.</summary>
 public class BossTests {
     static int Count(string name) { return Object.FindObjectsOfType<Transform>().Count(t => t.name == name); }
 

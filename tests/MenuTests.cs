@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Job 15: the menus, the areas reached, and the menu music.</summary>
+/// <summary>The menus, the areas reached, and the menu music.</summary>
 public class MenuTests {
 
     static void Load(string scene) {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 7 to 10 in "Sewers": keys, doors, death and reload, the HUD.</summary>
+/// <summary>Rooms of "Sewers": keys, doors, death and reload, the HUD.</summary>
 public class RoomsTests {
     static void ToSecondRoom() {
         Play.Scene("Sewers");

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 2 to 6, played by touch in the first room of "Sewers".</summary>
+/// <summary>Steps, fights, pushed blocks and plates, played by touch in the first room of "Sewers".</summary>
 public class SewersTests {
 
     [Fact]

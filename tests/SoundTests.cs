@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 11: the sound log, and the AudioManager's queue and pool of players.</summary>
+/// <summary>The sound log, and the AudioManager's queue and pool of players.</summary>
 public class SoundTests {
     static AudioClip Clip(string name) { return AudioClip.Create(name, 4410, 1, 44100, false); }
 
