@@ -22,7 +22,7 @@ public class Health : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Adjust health by anmount -> -2
+	/// Adjusts health by adj: a negative amount hurts, for example -2, and a positive one heals.
 	/// </summary>
 	/// <param name="adj">Amount to adjust health.</param>
 	public void AdjustHealth(int adj){
