@@ -68,7 +68,7 @@ public class Activatable : MonoBehaviour {
         // After the first successful call, a single-activation object ignores every later attempt.
         // A locked attempt with no key returns before hasBeenActivated is set, so it can still be
         // unlocked later.
-        if (singleActivation && singleActivation && hasBeenActivated) {
+        if (singleActivation && hasBeenActivated) {
             return;
         }
 
@@ -197,7 +197,7 @@ public class Activatable : MonoBehaviour {
         Health tileInhabitantHealth = (tileInhabitant != null) ? tileInhabitant.GetComponent<Health>() : null;
 
         if (tileInhabitantHealth != null && tileInhabitant.tag != "Player") {
-            tileInhabitant.GetComponent<Health>().AdjustHealth(-1);
+            tileInhabitantHealth.AdjustHealth(-1);
         }
         else if (transform.name.Contains("Chandelier")) {
             StartCoroutine(KillWait());
@@ -216,7 +216,7 @@ public class Activatable : MonoBehaviour {
         Health tileInhabitantHealth = (tileInhabitant != null) ? tileInhabitant.GetComponent<Health>() : null;
 
         if (tileInhabitantHealth != null) {
-            tileInhabitant.GetComponent<Health>().AdjustHealth(-1);
+            tileInhabitantHealth.AdjustHealth(-1);
         }
     }
 

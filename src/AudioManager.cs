@@ -100,7 +100,7 @@ public class AudioManager : MonoBehaviour {
             idleAudioPlayers.Remove(player);
         }
         else {
-            GameObject player_GO = Instantiate(audioPlayerPrefab, Vector2.zero, Quaternion.identity) as GameObject;
+            GameObject player_GO = Instantiate(audioPlayerPrefab, Vector2.zero, Quaternion.identity);
             player = player_GO.GetComponent<AudioSource>();
         }
 

@@ -45,9 +45,7 @@ public class PathEnemy : Enemy
             // none qualifies, the enemy keeps its own tile.
             Debug.LogWarning("Pathfind failed!");
             reservedTile = grid.TileFromPosition(transform.position);
-            List<Tile> neighbours = new List<Tile>();
-
-            neighbours = grid.GetNeighbours(reservedTile);
+            List<Tile> neighbours = grid.GetNeighbours(reservedTile);
             neighbours.Sort(delegate (Tile a, Tile b)
             {
                 return Vector3.Distance(target.position, a.worldPos).CompareTo(Vector3.Distance(target.position, b.worldPos));

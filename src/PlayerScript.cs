@@ -43,13 +43,11 @@ public class PlayerScript : MovementObject
                 if (Input.GetMouseButtonDown(0))
                 {
                     startMousePos = (Vector2)cam.ScreenToWorldPoint(Input.mousePosition);
-                    startMousePos = new Vector2(startMousePos.x, startMousePos.y);
                     touchControlsObj.position = startMousePos;
                 }
                 else if (Input.GetMouseButton(0))
                 {
                     endMousePos = (Vector2)cam.ScreenToWorldPoint(Input.mousePosition);
-                    endMousePos = new Vector3(endMousePos.x, endMousePos.y);
                     keyTimer -= Time.deltaTime;
                     // While held, a step toward the pointer is tried every 0.02 s, once the
                     // pointer is more than one unit from the player.
@@ -59,8 +57,8 @@ public class PlayerScript : MovementObject
                         // The marker sits on the player and turns toward the pointer. Its snapped
                         // angle picks the step along the player's own axes: 0 right, 90 up, 180
                         // left, 270 down. Any other angle takes no step.
-                        touchControlsObj.transform.position = transform.position;
-                        touchControlsObj.LookAt2DSnapped(endMousePos); ;
+                        touchControlsObj.position = transform.position;
+                        touchControlsObj.LookAt2DSnapped(endMousePos);
                         switch (Mathf.RoundToInt(touchControlsObj.eulerAngles.z) % 360)
                         {
                             case 0:
@@ -84,7 +82,6 @@ public class PlayerScript : MovementObject
                 {
                     keyTimer = 0.02F;
                     endMousePos = (Vector2)cam.ScreenToWorldPoint(Input.mousePosition);
-                    endMousePos = new Vector3(endMousePos.x, endMousePos.y);
                     touchControlsObj.LookAt2DSnapped(endMousePos);
 
                     // A tap that starts and ends within half a unit of the player shows the panel

@@ -42,9 +42,7 @@ public class SlashEnemy : Enemy
         {
             Debug.LogWarning("Pathfind failed!");
             reservedTile = grid.TileFromPosition(transform.position);
-            List<Tile> neighbours = new List<Tile>();
-
-            neighbours = grid.GetNeighbours(reservedTile);
+            List<Tile> neighbours = grid.GetNeighbours(reservedTile);
 
             for (int i = 0; i < neighbours.Count; i++)
             {
@@ -110,8 +108,7 @@ public class SlashEnemy : Enemy
         {
             // Each of the three tiles is hit at most once, through whatever Health the grid
             // reports there.
-            Health obstacleInTile = (grid.TileContainsOfType<Health>(grid.TileFromPosition(pos))) as Health;
-            Health healthComponent = obstacleInTile as Health;
+            Health healthComponent = grid.TileContainsOfType<Health>(grid.TileFromPosition(pos)) as Health;
             if (healthComponent != null)
             {
                 AttackThing(healthComponent);
