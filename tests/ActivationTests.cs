@@ -13,6 +13,7 @@ public class ActivationTests {
         "#.......##",
         "#######_p#",
         "##########" };
+    static readonly string[] RoomWithoutBlock = { Room[0], "#@._...I.#", Room[2], Room[3], Room[4], Room[5], Room[6], Room[7], Room[8] };
 
     static void Drive(int plateCol, int plateRow, int col, int row) {
         Play.At<Activator>(plateCol, plateRow).toActivate.Add(Play.At<Activatable>(col, row));
@@ -66,7 +67,7 @@ public class ActivationTests {
         Play.Map(() => {
             Drive(3, 1, 7, 1);
             Play.At<Activatable>(7, 1).singleActivation = true;
-        }, Room[0], "#@._...I.#", Room[2], Room[3], Room[4], Room[5], Room[6], Room[7], Room[8]);
+        }, RoomWithoutBlock);
         Play.Touch(9, 1);
         Play.Touch(9, 1);
         Assert.Equal('I', Play.At(7, 1));
@@ -80,7 +81,7 @@ public class ActivationTests {
         Play.Map(() => {
             Drive(3, 1, 7, 1);
             Play.At<Activatable>(7, 1).requiresKey = true;
-        }, Room[0], "#@._...I.#", Room[2], Room[3], Room[4], Room[5], Room[6], Room[7], Room[8]);
+        }, RoomWithoutBlock);
         Play.Touch(9, 1);
         Play.Touch(9, 1);
         Play.Touch(9, 1);
